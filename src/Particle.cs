@@ -148,8 +148,9 @@ namespace Memoscatter
             Arm[] arm2 = new Arm[this.arm.Length - 1];
             bool foundIt = false;
             // With a single arm the array is emptied whatever arm is passed. With more arms and no
-            // match, the array stays unchanged.
-            if (arm2.Length == 0) foundIt = true;
+            // match, the array stays unchanged. The loop skips the last slot, so that one is checked
+            // here.
+            if (arm2.Length == 0 || this.arm[arm2.Length] == arm) foundIt = true;
             for (int i = 0; i < this.arm.Length - 1; i++)
             {
                 if (this.arm[i] != arm)
