@@ -35,8 +35,8 @@ namespace Memoscatter.Tests
         {
             using (TestForm form = new TestForm())
             {
-                form.DoubleClick(450, 280);
-                form.DoubleClick(450, 280);
+                form.DoubleClickAt(450, 280);
+                form.DoubleClickAt(450, 280);
                 FixedParticle anchor = Assert.IsType<FixedParticle>(Assert.Single(Particle.particleList));
                 Assert.Equal(new Vector2D(50, -20), anchor.position);
             }

@@ -46,7 +46,7 @@ namespace Memoscatter.Tests
             OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, x, y, 0));
         }
 
-        public void DoubleClick(int x, int y)
+        public void DoubleClickAt(int x, int y)
         {
             OnMouseDoubleClick(new MouseEventArgs(MouseButtons.Left, 2, x, y, 0));
         }
