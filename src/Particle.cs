@@ -56,17 +56,17 @@ namespace Memoscatter
         {
             Arm[] copy = arm;
             arm = new Arm[0];
-            foreach (Arm ta in copy)
-                ta.Remove();
+            foreach (Arm a in copy)
+                a.Remove();
             // This keeps the slots in order, except that the last particle moves into the removed
             // one's slot.
-            Particle[] copy1 = new Particle[particleList.Length - 1];
+            Particle[] remaining = new Particle[particleList.Length - 1];
             for (int i = 0; i < particleList.Length - 1; i++)
                 if (particleList[i] != this)
-                    copy1[i] = particleList[i];
+                    remaining[i] = particleList[i];
                 else
-                    copy1[i] = particleList[particleList.Length - 1];
-            particleList = copy1;
+                    remaining[i] = particleList[particleList.Length - 1];
+            particleList = remaining;
         }
         public void PutAt(double x, double y)
         {
@@ -93,18 +93,18 @@ namespace Memoscatter
         public virtual void CalcForces()
         {
             double dx, dy, dd;
-            foreach (Particle ta in particleList)
+            foreach (Particle other in particleList)
             {
-                dx = ta.position.X - position.X;
-                dy = ta.position.Y - position.Y;
+                dx = other.position.X - position.X;
+                dy = other.position.Y - position.Y;
                 dd = dx * dx + dy * dy;
                 // Pairs closer than 1 unit are skipped, which also excludes the particle itself
-                // (dd = 0). The push on ta falls off as 1/distance: dx = 10, dy = 0 gives dd = 100
-                // and a force of 1000 * 10 / 100 = 100.
+                // (dd = 0). The push on the other particle falls off as 1/distance: dx = 10, dy = 0
+                // gives dd = 100 and a force of 1000 * 10 / 100 = 100.
                 if (dd > 1)
                 {
                     dd = 1.0 / dd;
-                    ta.ApplyForce(repulsion * dx * dd, repulsion * dy * dd);
+                    other.ApplyForce(repulsion * dx * dd, repulsion * dy * dd);
                 }
             }
         }
@@ -145,24 +145,24 @@ namespace Memoscatter
         public void RemoveArm(Arm arm)
         {
             if (this.arm.Length == 0) return;
-            Arm[] arm2 = new Arm[this.arm.Length - 1];
+            Arm[] remaining = new Arm[this.arm.Length - 1];
             bool foundIt = false;
             // With a single arm the array is emptied whatever arm is passed. With more arms and no
             // match, the array stays unchanged. The loop skips the last slot, so that one is checked
             // here.
-            if (arm2.Length == 0 || this.arm[arm2.Length] == arm) foundIt = true;
+            if (remaining.Length == 0 || this.arm[remaining.Length] == arm) foundIt = true;
             for (int i = 0; i < this.arm.Length - 1; i++)
             {
                 if (this.arm[i] != arm)
-                    arm2[i] = this.arm[i];
+                    remaining[i] = this.arm[i];
                 else
                 {
-                    arm2[i] = this.arm[this.arm.Length - 1];
+                    remaining[i] = this.arm[this.arm.Length - 1];
                     foundIt = true;
                 }
             }
             if (foundIt)
-                this.arm = arm2;
+                this.arm = remaining;
         }
         public double Distance(Particle to)
         {
