@@ -222,7 +222,7 @@ namespace Memoscatter
     class FixedParticle : Particle
     {
         private static Brush brush = new SolidBrush(Color.DarkRed);
-        private static Brush brush2 = new SolidBrush(Color.Red);
+        private static Brush activeBrush = new SolidBrush(Color.Red);
 
         #region 無効化メソッド
 
@@ -259,7 +259,7 @@ namespace Memoscatter
             PointF point = LocalToClient(offset);
             // The selected particle is drawn in bright red, others in dark red, as a 16-pixel disc
             // centred on the point.
-            g.FillEllipse((this != active ? brush : brush2), new Rectangle((int)point.X - 8, (int)point.Y - 8, 16, 16));
+            g.FillEllipse(this != active ? brush : activeBrush, new Rectangle((int)point.X - 8, (int)point.Y - 8, 16, 16));
         }
 
         #endregion

@@ -7,9 +7,9 @@ namespace Memoscatter
     {
         public string text;
         static Font font = new Font("Arial", 16);
-        static Brush brush = new SolidBrush(Color.Black);
-        static Brush brush2 = new SolidBrush(Color.DarkGreen);
-        static Brush brush3 = new SolidBrush(Color.Lime);
+        static Brush textBrush = new SolidBrush(Color.Black);
+        static Brush dotBrush = new SolidBrush(Color.DarkGreen);
+        static Brush activeBrush = new SolidBrush(Color.Lime);
         public TextParticle(string text, Vector2D position)
         {
             this.text = text;
@@ -20,9 +20,9 @@ namespace Memoscatter
             PointF p = LocalToClient(offset);
             // A 16-unit dot is centred on the position. The active particle is lime and the others
             // dark green.
-            g.FillEllipse(this != active ? brush2 : brush3, new Rectangle((int)p.X - 8, (int)p.Y - 8, 16, 16));
+            g.FillEllipse(this != active ? dotBrush : activeBrush, new Rectangle((int)p.X - 8, (int)p.Y - 8, 16, 16));
             // The label's top-left corner sits at the dot's centre.
-            g.DrawString(text, font, brush, p);
+            g.DrawString(text, font, textBrush, p);
         }
     }
 }
