@@ -74,8 +74,6 @@ namespace Memoscatter
             this.tension = tension <= 100 ? tension : 100;
         }
 
-        #region 
-
         /// <summary>
         /// ファクトリメソッド
         /// </summary>
@@ -176,8 +174,6 @@ namespace Memoscatter
             }
             armList = temp;
         }
-
-        #endregion
 
         #endregion
 

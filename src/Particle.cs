@@ -117,10 +117,10 @@ namespace Memoscatter
             double yd = dt * (velocity.Y + dt / mass * (forcePrev.Y / 3 + force.Y / 6));
             // Each axis moves at most 100 units per step. Hitting the limit sets the shared
             // overrun flag.
-            if (xd > 100) { xd = 100; overrun = true; };
-            if (yd > 100) { yd = 100; overrun = true; };
-            if (xd < -100) { xd = -100; overrun = true; };
-            if (yd < -100) { yd = -100; overrun = true; };
+            if (xd > 100) { xd = 100; overrun = true; }
+            if (yd > 100) { yd = 100; overrun = true; }
+            if (xd < -100) { xd = -100; overrun = true; }
+            if (yd < -100) { yd = -100; overrun = true; }
             // Only particles with at least one arm change position. Velocity is still updated for
             // the rest.
             if (arm.Length > 0)
