@@ -131,11 +131,11 @@ namespace Memoscatter
            
 
             // ここから2物体間の距離を近づける処理
-            double vx = distVector.X * tension;
-            double vy = distVector.Y * tension;
+            double fx = distVector.X * tension;
+            double fy = distVector.Y * tension;
 
-            particle[0].ApplyForce(vx, vy);
-            particle[1].ApplyForce(-vx, -vy);
+            particle[0].ApplyForce(fx, fy);
+            particle[1].ApplyForce(-fx, -fy);
         }
 
         #region Remove
