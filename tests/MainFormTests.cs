@@ -5,8 +5,8 @@ using Yanesdk.Math;
 namespace Memoscatter.Tests
 {
     /// <summary>
-    /// The board's editing jobs, driven through the form's own handlers. The world origin starts at
-    /// the client point (400, 300).
+    /// The board's editing controls, driven through the form's own handlers. The world origin
+    /// starts at the client point (400, 300).
     /// </summary>
     public class MainFormTests
     {
